@@ -1,0 +1,35 @@
+/*
+ * Rings a bell on every interaction. Only the first ring sends the hotel owner walking to a point,
+ * with an event to raise on arrival.
+ */
+using UnityEngine;
+using UnityEngine.Events;
+
+public class ReceptionBell : Interactable
+{
+    public AudioClip bellSound;
+    public HotelOwnerAI hotelOwner;
+    public Transform walkPoint;
+    public UnityEvent eventWhenReached;
+
+    private bool triggered;
+
+    public override void OnInteract()
+    {
+        // A missing clip only skips the sound; the walk still starts.
+        if (bellSound)
+        {
+            AudioSource.PlayClipAtPoint(bellSound, transform.position);
+        }
+        if (!triggered)
+        {
+            triggered = true;
+            hotelOwner.WalkTo(walkPoint, eventWhenReached);
+        }
+    }
+
+    public override void OnFocus()
+    {
+        InteractionPrompt.instance.interactPrompt();
+    }
+}
