@@ -1,5 +1,5 @@
 /*
- * Drives chase audio: StartChase waits until HotelOwnerAI reports the player is seen, plays the
+ * Drives chase audio: StartChase waits until HotelKiller reports the player is seen, plays the
  * sting, then starts the music after startDelay; EndChase fades the music and can play a looping
  * end sound that later fades. The playing flag keeps a second start routine from running, and
  * damage events that drop health to zero end the chase and block new starts through canPlay.
@@ -80,7 +80,7 @@ public class ChaseMusic : MonoBehaviour
 
     public void StartChase()
     {
-        if (HotelOwnerAI.instance.KillerDead())
+        if (HotelKiller.instance.KillerDead())
             return; //killer should no longer be chasing you
         if (canPlay)
         {
@@ -116,7 +116,7 @@ public class ChaseMusic : MonoBehaviour
 
     IEnumerator StartRoutine()
     {
-        yield return new WaitUntil(() => HotelOwnerAI.instance.CanSeePlayer()); //wait until killer can see player
+        yield return new WaitUntil(() => HotelKiller.instance.CanSeePlayer()); //wait until killer can see player
         stingSource.Play(); //play sting sound
         musicSource.volume = 0f;
         // Waits in unscaled time, so startDelay still passes when Time.timeScale is zero.

@@ -210,17 +210,20 @@ public class DoorScript : Interactable
 
     public void Unlock(string itemUsed)
     {
-        
+        // Every door hears every use: with the inventory UI on, a use aimed at another object
+        // leaves this door locked and its key held.
+        if (UI.instance.useInventoryUI && gameObject != UI.instance.InventoryObject())
+            return;
         if (unlockSound)
             AudioSource.PlayClipAtPoint(unlockSound, transform.position);
 
         if (removeKey)
-            PlayerInventory.RemoveItem(keyName);
+            PlayerInventory.Instance.RemoveItem(keyName);
 
         locked = false;
 
-        // The inventory is resolved only when this door is its current target: the matching key
-        // closes the inventory, and any other item is passed to WrongItem.
+        // With the inventory UI on, this door is its target by now: the matching key closes the
+        // inventory, and any other item is passed to WrongItem.
         if (UI.instance.useInventoryUI && gameObject == UI.instance.InventoryObject())
         {
             if (itemUsed == keyName)
@@ -229,7 +232,7 @@ public class DoorScript : Interactable
             }
             else
             {
-                PlayerInventory.WrongItem(gameObject);
+                PlayerInventory.Instance.WrongItem(gameObject);
             }
         }
         

@@ -1,5 +1,12 @@
+using System;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
+
+[Serializable]
+[PostProcess(typeof(RLPRO_SRP_VHSEffect_Renderer), PostProcessEvent.AfterStack, "Retro Look Pro/VHS Effect", false)]
+public sealed class RLProVHSEffect : PostProcessEffectSettings
+{
+}
 
 public sealed class RLPRO_SRP_VHSEffect_Renderer : PostProcessEffectRenderer<RLProVHSEffect>
 {

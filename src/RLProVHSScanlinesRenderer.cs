@@ -1,5 +1,12 @@
+using System;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
+
+[Serializable]
+[PostProcess(typeof(RLProVHSScanlinesRenderer), PostProcessEvent.AfterStack, "Retro Look Pro/VHS Scanlines", false)]
+public sealed class RLProVHSScanlines : PostProcessEffectSettings
+{
+}
 
 public sealed class RLProVHSScanlinesRenderer : PostProcessEffectRenderer<RLProVHSScanlines>
 {

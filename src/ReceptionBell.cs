@@ -8,7 +8,7 @@ using UnityEngine.Events;
 public class ReceptionBell : Interactable
 {
     public AudioClip bellSound;
-    public HotelOwnerAI hotelOwner;
+    public HotelKiller hotelOwner;
     public Transform walkPoint;
     public UnityEvent eventWhenReached;
 

@@ -1,0 +1,28 @@
+/*
+ * Shows and hides the on-screen interaction prompt. Interactables call interactPrompt from their
+ * OnFocus, and FirstPersonController calls clearPrompt on each frame it looks at no interactable.
+ */
+using UnityEngine;
+
+public class InteractionPrompt : MonoBehaviour
+{
+    [Header("Prompt")]
+    public GameObject promptObject;
+
+    public static InteractionPrompt instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void interactPrompt()
+    {
+        promptObject.SetActive(true);
+    }
+
+    public void clearPrompt()
+    {
+        promptObject.SetActive(false);
+    }
+}
