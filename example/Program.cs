@@ -117,6 +117,7 @@ static class Program
             Console.WriteLine($"note: {scene.ui.titleGui.text}: {scene.ui.noteGui.text}");
         Console.WriteLine("panels: " + (panels.Count > 0 ? string.Join(", ", panels) : "none") + (Time.timeScale == 0 ? "; paused" : "; running"));
         Console.WriteLine("inventory: " + (scene.inventory.GetAllItems().Count > 0 ? string.Join(", ", scene.inventory.GetAllItems()) : "empty")
+            + (scene.ui.invOpen ? "; slots: " + string.Join(", ", scene.inventoryUI.slotParent.GetComponentsInChildren<InventorySlot>().Select(s => s.icon.sprite.name)) : "")
             + (scene.ui.infoObject.activeInHierarchy ? "; selected: " + scene.inventoryUI.infoName.text : ""));
         if (scene.door)
             Console.WriteLine($"door: {(scene.door.locked ? "locked" : "unlocked")}, turned {Quaternion.Angle(Quaternion.identity, scene.door.transform.rotation):F0} degrees");
