@@ -119,7 +119,7 @@ public class DoorsAndBuildingTests
     public void FrontDoorWithoutKeyStopsTimeForDialogueOnce()
     {
         FrontDoorExit f = null; var s = L(x => f = Front<FrontDoorExit>(x));
-        void Set(string name, object v) => f.GetType().GetField(name, (System.Reflection.BindingFlags)36).SetValue(f, v);
+        void Set(string name, object v) => f.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(f, v);
         Set("characterNames", new[] { "You", "You" }); Set("dialogueLines", new[] { "Locked.", "A key?" }); Set("pauseGame", true);
         E(); Equal(0f, Time.timeScale);
         E(Space); E(); Equal("A key?", s.dialogue.lineText.text);

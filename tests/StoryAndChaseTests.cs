@@ -40,7 +40,7 @@ public class StoryAndChaseTests
             (t.timeline = t.gameObject.AddComponent<PlayableDirector>()).duration = 2;
             t.requiredObjective = "Sleep"; t.disablePlayerScript = t.enabledPlayerScriptWhenFinished = true;
             foreach (var (f, v) in new (string, object)[] { ("dialogueManager", h.dialogue), ("characterNames", new[] { "You" }), ("dialogueLines", new[] { "No." }) })
-                typeof(TentInteraction).GetField(f, (System.Reflection.BindingFlags)36).SetValue(t, v);
+                typeof(TentInteraction).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(t, v);
             Zone<NewObjectiveTrigger>(h, 5).newObjective = "Sleep";
         });
         E();
