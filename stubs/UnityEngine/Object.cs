@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.DestroyLater(obj, t);
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
@@ -95,12 +94,11 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transform = (Transform)Attach(new Transform());
             Engine.objects.Add(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         internal Component Attach(Component c)
