@@ -38,7 +38,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform => collider?.transform;
     }
 
@@ -61,12 +60,10 @@ namespace UnityEngine
                 if (b.Contains(origin) || !Enter(origin, d, b, out float t) || t > best) continue;
                 best = t;
                 hit = true;
-                hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t };
+                hitInfo = new RaycastHit { collider = c, point = origin + d * t };
             }
             return hit;
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity) => Raycast(origin, direction, out _, maxDistance);
 
         /// <summary>Where a ray from outside the box first meets it (slab test).</summary>
         static bool Enter(Vector3 o, Vector3 d, Bounds b, out float tNear)

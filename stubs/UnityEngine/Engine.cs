@@ -270,7 +270,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
         public static int frameCount { get; internal set; }
         internal static void Reset() { now = unscaledNow = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0; }
     }

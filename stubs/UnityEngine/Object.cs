@@ -173,7 +173,6 @@ namespace UnityEngine
         readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         public Vector3 position
         {
@@ -201,8 +200,6 @@ namespace UnityEngine
             Engine.Sync(gameObject);
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         /// <summary>Turns by euler angles (degrees) about the local axes.</summary>
@@ -218,7 +215,6 @@ namespace UnityEngine
             get => isEnabled;
             set { isEnabled = value; Engine.Refresh(this); }
         }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -227,7 +223,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
         public static void print(object message) => Debug.Log(message);
     }
