@@ -156,10 +156,17 @@ namespace UnityEngine
         {
             WaitForSeconds _ => Time.now >= c.resumeAt - 1e-5,
             WaitForSecondsRealtime _ => Time.unscaledNow >= c.resumeAt - 1e-5,
-            WaitUntil w => w.predicate(),
+            WaitUntil w => Holds(c, w),
             Coroutine other => other.done,
             _ => true,
         };
+
+        /// <summary>An exception in the predicate is logged and stops the coroutine, as one in its body does.</summary>
+        static bool Holds(Coroutine c, WaitUntil w)
+        {
+            try { return w.predicate(); }
+            catch (Exception e) { Debug.LogException(e); c.done = true; return false; }
+        }
 
         static void Advance(Coroutine c)
         {
@@ -182,7 +189,7 @@ namespace UnityEngine
                 c.frame = Time.frameCount;
                 if (y is WaitForSeconds s) c.resumeAt = Time.now + s.seconds;
                 if (y is WaitForSecondsRealtime r) c.resumeAt = Time.unscaledNow + r.seconds;
-                if (y is WaitUntil u && u.predicate()) continue;
+                if (y is WaitUntil u && Holds(c, u)) continue;
                 return;
             }
         }
