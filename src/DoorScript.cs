@@ -214,6 +214,13 @@ public class DoorScript : Interactable
         // leaves this door locked and its key held.
         if (UI.instance.useInventoryUI && gameObject != UI.instance.InventoryObject())
             return;
+        // Through the open inventory only the key unlocks: any other item, or none, is passed to
+        // WrongItem, and the door stays locked with its key held and the inventory open.
+        if (UI.instance.useInventoryUI && UI.instance.invOpen && itemUsed != keyName)
+        {
+            PlayerInventory.Instance.WrongItem(gameObject);
+            return;
+        }
         if (unlockSound)
             AudioSource.PlayClipAtPoint(unlockSound, transform.position);
 
@@ -222,18 +229,11 @@ public class DoorScript : Interactable
 
         locked = false;
 
-        // With the inventory UI on, this door is its target by now: the matching key closes the
-        // inventory, and any other item is passed to WrongItem.
-        if (UI.instance.useInventoryUI && gameObject == UI.instance.InventoryObject())
+        // The key used through the open inventory closes it; the keypad's use arrives with the
+        // inventory closed.
+        if (UI.instance.useInventoryUI && UI.instance.invOpen)
         {
-            if (itemUsed == keyName)
-            {
-                UI.instance.DisableInventory();
-            }
-            else
-            {
-                PlayerInventory.Instance.WrongItem(gameObject);
-            }
+            UI.instance.DisableInventory();
         }
         
     }

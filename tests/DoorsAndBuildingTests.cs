@@ -43,6 +43,16 @@ public class DoorsAndBuildingTests
     }
 
     [Fact]
+    public void WrongItemOnTheAimedDoorKeepsItLockedWithKeyHeldAndInventoryOpen()
+    {
+        var s = AtDoor();
+        s.inventory.AddItem("Key", ""); s.inventory.AddItem("Flashlight", ""); E();
+        s.inventoryUI.ChangeSelectedItem("Flashlight"); s.buttons["Use"].onClick.Invoke();
+        True(s.door.locked && s.inventory.HasItem("Key") && s.ui.invOpen);
+        Equal(s.inventory.wrongItemSound, s.inventory.audioSource.oneShots.Single());
+    }
+
+    [Fact]
     public void NoInventoryUIUnlocksAtOnceKeepsKeyUnlessRemoveKey()
     {
         var s = AtDoor();
@@ -158,6 +168,7 @@ public class DoorsAndBuildingTests
         True(k.keypadCam.Priority == 100 && !s.controller.enabled && Cursor.lockState == CursorLockMode.None);
         Click(b, 6, 5, 0, 3, 9); Equal("6503", k.codeText.text);
         Click(b, 11); Equal("SUCCESS", k.codeText.text);
+        DoesNotContain(s.inventory.wrongItemSound, s.inventory.audioSource.oneShots);
         True(!s.door.locked && s.controller.enabled && k.keypadCam.Priority == 0);
         E(); Equal(0, k.keypadCam.Priority);
     }
