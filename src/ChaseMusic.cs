@@ -38,6 +38,10 @@ public class ChaseMusic : MonoBehaviour
     /// useEndSound is set.
     /// </summary>
     Coroutine endHandle;
+    /// <summary>
+    /// Holds the start routine so EndChase can stop it while it still waits to play.
+    /// </summary>
+    Coroutine startHandle;
 
     [HideInInspector]
     public bool canPlay = true;
@@ -90,7 +94,7 @@ public class ChaseMusic : MonoBehaviour
             // Only one start routine runs at a time; repeated calls during a chase just keep
             // playing true.
             if (!playing)
-                StartCoroutine(StartRoutine());
+                startHandle = StartCoroutine(StartRoutine());
             playing = true;
         }
     }
@@ -98,6 +102,8 @@ public class ChaseMusic : MonoBehaviour
     public void EndChase()
     {
         playing = false;
+        if (startHandle != null)
+            StopCoroutine(startHandle);
         StartCoroutine(FadeOut(musicSource, fadeOutTime));
         if (useEndSound)
             endHandle = StartCoroutine(EndRoutine());
@@ -105,8 +111,8 @@ public class ChaseMusic : MonoBehaviour
 
     void EndOnDeath(float currentHealth)
     {
-        // Only lethal damage ends the chase; the shown code never sets canPlay back to true, so
-        // StartChase does nothing from then on.
+        // Only lethal damage ends the chase; StartChase does nothing until HotelKiller's respawn
+        // sets canPlay back to true.
         if (currentHealth <= 0)
         {
             canPlay = false;

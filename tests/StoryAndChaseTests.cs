@@ -179,6 +179,16 @@ public class StoryAndChaseTests
     }
 
     [Fact]
+    public void EndChaseBeforeTheOwnerSeesThePlayerStopsTheWaitingStart()
+    {
+        ChaseMusic m = null; GameObject wall = null;
+        HotelScene.Load(h => { m = Music(h, KS.Roaming); wall = h.AddSolid("Wall", new Vector3(0, 1, -6), new Vector3(4, 4, .2f)); });
+        Engine.Step(); m.StartChase(); Engine.Run(.5f); m.EndChase();
+        wall.SetActive(false); Engine.Run(1.5f);
+        Assert.False(m.stingSource.isPlaying || m.musicSource.isPlaying);
+    }
+
+    [Fact]
     public void NoChaseMusicWhileTheOwnerIsOutOfPlayOrDeadUntilRespawn()
     {
         ChaseMusic m = null;
