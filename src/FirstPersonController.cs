@@ -2,10 +2,11 @@
  * The player's body on the object tagged "Player", with a CharacterController and a child camera.
  * Each frame while enabled it turns the body (yaw) and the camera (pitch, clamped) from the mouse,
  * walks on the ground plane relative to its facing from the movement axes, sprints while the
- * sprint key is held and stamina lasts, and casts the interaction ray from the camera: an
- * Interactable within reach is focused and used on the interact key, and with none the prompt is
- * cleared. Stamina (100 at most) drains while sprinting and refills otherwise; every change is
- * raised through OnStaminaChange. TakeDamage lowers health and raises OnDamage; at 0 or below,
+ * sprint key is held and stamina lasts, and casts the interaction ray from the camera: the prompt
+ * is cleared, then an Interactable within reach is focused (its OnFocus may show the prompt) and
+ * used on the interact key. Stamina (100 at most) drains while the sprint key is held in motion,
+ * so at 0 the player walks, and refills once the key is released or the player stops; every
+ * change is raised through OnStaminaChange. Start locks and hides the cursor for play. TakeDamage lowers health and raises OnDamage; at 0 or below,
  * health is refilled and OnRespawn is raised for GameManager to move the player. While the
  * component is disabled (PlayerControllerManager) none of the per-frame work runs.
  */
@@ -66,6 +67,12 @@ public class FirstPersonController : MonoBehaviour
         currentHealth = maxHealth;
     }
 
+    void Start()
+    {
+        Cursor.lockState = CursorLockMode.Locked;
+        Cursor.visible = false;
+    }
+
     void Update()
     {
         Look();
@@ -92,11 +99,12 @@ public class FirstPersonController : MonoBehaviour
         if (direction.magnitude > 1f)
             direction = direction.normalized;
 
-        bool sprinting = Input.GetKey(sprintKey) && (x != 0f || z != 0f) && currentStamina > 0f;
+        bool sprintHeld = Input.GetKey(sprintKey) && (x != 0f || z != 0f);
+        bool sprinting = sprintHeld && currentStamina > 0f;
 
         controller.Move(direction * (sprinting ? sprintSpeed : walkSpeed) * Time.deltaTime);
 
-        float stamina = currentStamina + (sprinting ? -staminaDrain : staminaRegen) * Time.deltaTime;
+        float stamina = currentStamina + (sprintHeld ? -staminaDrain : staminaRegen) * Time.deltaTime;
         stamina = Mathf.Clamp(stamina, 0f, maxStamina);
         if (stamina != currentStamina)
         {
@@ -113,14 +121,13 @@ public class FirstPersonController : MonoBehaviour
                 interactDistance, ~0, QueryTriggerInteraction.Ignore))
             target = hit.collider.gameObject.GetComponent<Interactable>();
 
+        InteractionPrompt.instance.clearPrompt();
         if (target != null)
         {
             target.OnFocus();
             if (Input.GetKeyDown(interactKey))
                 target.OnInteract();
         }
-        else
-            InteractionPrompt.instance.clearPrompt();
     }
 
     public void ChangeSens(float sens)

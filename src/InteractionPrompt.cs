@@ -1,6 +1,6 @@
 /*
  * Shows and hides the on-screen interaction prompt. Interactables call interactPrompt from their
- * OnFocus, and FirstPersonController calls clearPrompt on each frame it looks at no interactable.
+ * OnFocus, and FirstPersonController calls clearPrompt each frame before that.
  */
 using UnityEngine;
 

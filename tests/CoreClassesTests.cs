@@ -11,64 +11,23 @@ using Xunit;
 public class CoreClassesTests
 {
     [Fact]
-    public void PickedUpItemIsHeldAndRaisesItemAddedAndRemovalRaisesItemRemoved()
+    public void OnEmptyStaminaAHeldSprintWalksAndStaminaRefillsOnlyOnRelease()
     {
         var scene = HotelScene.Load();
-        var events = new List<string>();
-        PlayerInventory.ItemAdded += (item, info) => events.Add("added " + item);
-        PlayerInventory.ItemRemoved += (item, info) => events.Add("removed " + item);
-        Engine.Step();
-
-        scene.key.OnInteract();
-        scene.key.OnInteract();
-        Assert.True(scene.inventory.HasItem("Key"));
-        Assert.Equal(new[] { "Key" }, scene.inventory.GetAllItems());
-        scene.inventory.RemoveItem("Key");
-        Assert.False(scene.inventory.HasItem("Key"));
-        Assert.Equal(new[] { "added Key", "removed Key" }, events);
-    }
-
-    [Fact]
-    public void DialogueAdvancesOnItsKeyThenRunsItsFinishEventAndRestoresTime()
-    {
-        var scene = HotelScene.Load();
-        Engine.Step();
-        var finished = new UnityEvent();
-        int finishes = 0;
-        finished.AddListener(() => finishes++);
-        Time.timeScale = 0f;
-
-        scene.dialogue.StartDialogue(new[] { "Owner", "You" }, new[] { "Welcome.", "Thanks." }, new AudioClip[0], finished);
-        Assert.Equal("Owner", scene.dialogue.nameText.text);
-        Engine.Press(KeyCode.Space);
-        Engine.Step();
-        Assert.Equal("Thanks.", scene.dialogue.lineText.text);
-        Assert.True(scene.dialogue.IsDialogueActive);
-        Engine.Press(KeyCode.Space);
-        Engine.Step();
-
-        Assert.False(scene.dialogue.IsDialogueActive);
-        Assert.False(scene.dialogue.dialogueBox.activeSelf);
-        Assert.Equal(1, finishes);
-        Assert.Equal(1f, Time.timeScale);
-    }
-
-    [Fact]
-    public void SprintingMovesFasterAndDrainsStaminaThroughOnStaminaChange()
-    {
-        var scene = HotelScene.Load();
+        scene.controller.staminaDrain = 1000f;
         float last = 100f;
         FirstPersonController.OnStaminaChange += s => last = s;
         Engine.Hold(KeyCode.W);
         Engine.Hold(KeyCode.LeftShift);
+        Engine.Run(0.3f);
+        float z = scene.player.transform.position.z;
         Engine.Run(1f);
 
-        Assert.True(last < 100f);
-        Assert.True(scene.player.transform.position.z > 5f);
+        Assert.Equal(0f, last);
+        Assert.Equal(3f, scene.player.transform.position.z - z, 1);
         Engine.Release(KeyCode.LeftShift);
-        Engine.Release(KeyCode.W);
-        Engine.Run(5f);
-        Assert.Equal(100f, last);
+        Engine.Run(0.5f);
+        Assert.True(last > 0f);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class ItemsTests
         var scene = HotelScene.Load(s => { s.key.transform.position = Ahead; s.key.optionalSpawnObject = note = Hidden(s, "Note"); });
         Tap(E); Assert.True(note.activeSelf); Assert.True(scene.inventory.HasItem("Key"));
         scene.inventory.RemoveItem("Key"); Tap(E);
-        Assert.False(scene.inventory.HasItem("Key"));
+        Assert.False(scene.inventory.HasItem("Key") || scene.prompt.promptObject.activeSelf);
         Engine.Run(0.5f); Assert.False(scene.key.gameObject.activeSelf);
         Assert.Equal(scene.player.transform.position, scene.key.transform.position);
     }
