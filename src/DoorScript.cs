@@ -214,12 +214,17 @@ public class DoorScript : Interactable
         // leaves this door locked and its key held.
         if (UI.instance.useInventoryUI && gameObject != UI.instance.InventoryObject())
             return;
-        // Through the open inventory only the key unlocks: any other item, or none, is passed to
-        // WrongItem, and the door stays locked with its key held and the inventory open.
-        if (UI.instance.useInventoryUI && UI.instance.invOpen && itemUsed != keyName)
+        // Through the open inventory only the key unlocks, and closes the inventory; any other
+        // item, or none, is passed to WrongItem, and the door stays locked with its key held and
+        // the inventory open. The keypad's use arrives with the inventory closed.
+        if (UI.instance.useInventoryUI && UI.instance.invOpen)
         {
-            PlayerInventory.Instance.WrongItem(gameObject);
-            return;
+            if (itemUsed != keyName)
+            {
+                PlayerInventory.Instance.WrongItem(gameObject);
+                return;
+            }
+            UI.instance.DisableInventory();
         }
         if (unlockSound)
             AudioSource.PlayClipAtPoint(unlockSound, transform.position);
@@ -228,13 +233,6 @@ public class DoorScript : Interactable
             PlayerInventory.Instance.RemoveItem(keyName);
 
         locked = false;
-
-        // The key used through the open inventory closes it; the keypad's use arrives with the
-        // inventory closed.
-        if (UI.instance.useInventoryUI && UI.instance.invOpen)
-        {
-            UI.instance.DisableInventory();
-        }
         
     }
 

@@ -6,9 +6,10 @@
  * is cleared, then an Interactable within reach is focused (its OnFocus may show the prompt) and
  * used on the interact key. Stamina (100 at most) drains while the sprint key is held in motion,
  * so at 0 the player walks, and refills once the key is released or the player stops; every
- * change is raised through OnStaminaChange. Start locks and hides the cursor for play. TakeDamage lowers health and raises OnDamage; at 0 or below,
- * health is refilled and OnRespawn is raised for GameManager to move the player. While the
- * component is disabled (PlayerControllerManager) none of the per-frame work runs.
+ * change is raised through OnStaminaChange. Start locks and hides the cursor for play.
+ * TakeDamage lowers health and raises OnDamage; at 0 or below, health is refilled and OnRespawn
+ * is raised for GameManager to move the player. While the component is disabled
+ * (PlayerControllerManager) none of the per-frame work runs.
  */
 using System;
 using UnityEngine;
