@@ -15,6 +15,7 @@ public class PickupFlashlight : Interactable
     public string itemInfo;
 
     private Transform player;
+    private bool pickedUp = false;
 
     void Start()
     {
@@ -23,6 +24,9 @@ public class PickupFlashlight : Interactable
 
     public override void OnInteract()
     {
+        if (pickedUp)
+            return;
+        pickedUp = true;
         flashlight.scriptEnabled = true;
         if (optionalSpawnObject)
             optionalSpawnObject.SetActive(true);

@@ -14,6 +14,7 @@ public class PickupItemSpawnObject : Interactable
 
     private Transform player;
     private Collider collide;
+    private bool pickedUp = false;
 
     void Start()
     {
@@ -24,6 +25,9 @@ public class PickupItemSpawnObject : Interactable
 
     public override void OnInteract()
     {
+        if (pickedUp)
+            return;
+        pickedUp = true;
         PlayerInventory.Instance.AddItem(itemName, itemInfo);
         // spawnObject is used without a null check, so it must be assigned.
         spawnObject.SetActive(true);

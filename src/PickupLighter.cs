@@ -14,6 +14,7 @@ public class PickupLighter : Interactable
     public string itemInfo;
 
     private Transform player;
+    private bool pickedUp = false;
 
     void Start()
     {
@@ -22,6 +23,9 @@ public class PickupLighter : Interactable
 
     public override void OnInteract()
     {
+        if (pickedUp)
+            return;
+        pickedUp = true;
         lighterScript.scriptEnabled = true;
         PlayerInventory.Instance.AddItem(itemName, itemInfo);
         StartCoroutine(MoveToPlayer());

@@ -25,6 +25,7 @@ public class ItemsTests
     {
         s.inventoryUI.slotParent.GetComponentInChildren<InventorySlot>().SlotClicked(); s.buttons["Use"].onClick.Invoke();
     }
+    static void PickUpAgainInFlight(HotelScene s, string item) { s.inventory.RemoveItem(item); Tap(E); Assert.False(s.inventory.HasItem(item)); }
 
     // 10. PickupItem
     [Fact]
@@ -33,8 +34,7 @@ public class ItemsTests
         GameObject note = null;
         var scene = HotelScene.Load(s => { s.key.transform.position = Ahead; s.key.optionalSpawnObject = note = Hidden(s, "Note"); });
         Tap(E); Assert.True(note.activeSelf); Assert.True(scene.inventory.HasItem("Key"));
-        scene.inventory.RemoveItem("Key"); Tap(E);
-        Assert.False(scene.inventory.HasItem("Key") || scene.prompt.promptObject.activeSelf);
+        PickUpAgainInFlight(scene, "Key"); Assert.False(scene.prompt.promptObject.activeSelf);
         Engine.Run(0.5f); Assert.False(scene.key.gameObject.activeSelf);
         Assert.Equal(scene.player.transform.position, scene.key.transform.position);
     }
@@ -57,6 +57,7 @@ public class ItemsTests
         var (scene, light) = Load(AddFlashlight);
         Tap(F); Assert.False(light.enabled);
         Tap(E); Assert.True(scene.inventory.HasItem("Flashlight"));
+        PickUpAgainInFlight(scene, "Flashlight");
         Tap(F); Assert.True(light.enabled);
         Assert.Single(light.GetComponent<AudioSource>().oneShots);
 
@@ -98,9 +99,9 @@ public class ItemsTests
     [Fact]
     public void LighterEquipsByEventsAndUnequips()
     {
-        var (_, lighter) = Load(AddLighter);
+        var (scene, lighter) = Load(AddLighter);
         var (anim, source) = (lighter.GetComponent<Animator>(), lighter.lighterSource);
-        Tap(X); Tap(E); Tap(X);
+        Tap(X); Tap(E); PickUpAgainInFlight(scene, "Lighter"); Tap(X);
         Assert.Equal(new[] { "Equip" }, anim.triggers);
 
         foreach (var e in new[] { "ToggleEquipping", "ToggleActive", "EquipSounds" }) lighter.SendMessage(e);
