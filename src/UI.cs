@@ -150,13 +150,13 @@ public class UI : MonoBehaviour
         if(!GameManager.instance.cutscenePlaying && !DialogueManager.instance.IsDialogueActive && !readingNote && !fading)
         {
             // The inventory key is not blocked by the inventory itself, because OpenInventory
-            // toggles and the same key closes it.
+            // toggles and the same key closes it; the pause menu blocks it.
             if(!invOpen && Input.GetKeyDown(pauseButton) && usePauseMenu)
             {
                     TogglePauseMenu();
             }
 
-            if(Input.GetKeyDown(inventoryButton) && useInventoryUI)
+            if(!paused && Input.GetKeyDown(inventoryButton) && useInventoryUI)
             {
                     OpenInventory();
             }

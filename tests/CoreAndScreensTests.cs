@@ -39,7 +39,7 @@ public class CoreAndScreensTests
     public void EscapePausesTheGameAndEscapeAgainResumesIt()
     {
         var s = Ready();
-        Key(KeyCode.Escape);
+        Key(KeyCode.Escape); Key(KeyCode.Tab); Key(KeyCode.Tab);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(On(s.ui.pauseMenu) && !s.controller.enabled && Cursor.lockState == CursorLockMode.None);
         Key(KeyCode.Escape);
