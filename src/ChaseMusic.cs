@@ -42,6 +42,10 @@ public class ChaseMusic : MonoBehaviour
     /// Holds the start routine so EndChase can stop it while it still waits to play.
     /// </summary>
     Coroutine startHandle;
+    /// <summary>
+    /// Holds the music's fade-out so a new chase can stop it before it silences the new music.
+    /// </summary>
+    Coroutine fadeHandle;
 
     [HideInInspector]
     public bool canPlay = true;
@@ -91,6 +95,8 @@ public class ChaseMusic : MonoBehaviour
             if (endHandle != null && useEndSound)
                 StopCoroutine(endHandle);
             endSource.Stop();
+            if (fadeHandle != null)
+                StopCoroutine(fadeHandle);
             // Only one start routine runs at a time; repeated calls during a chase just keep
             // playing true.
             if (!playing)
@@ -104,7 +110,7 @@ public class ChaseMusic : MonoBehaviour
         playing = false;
         if (startHandle != null)
             StopCoroutine(startHandle);
-        StartCoroutine(FadeOut(musicSource, fadeOutTime));
+        fadeHandle = StartCoroutine(FadeOut(musicSource, fadeOutTime));
         if (useEndSound)
             endHandle = StartCoroutine(EndRoutine());
     }

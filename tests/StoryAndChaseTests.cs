@@ -206,6 +206,7 @@ public class StoryAndChaseTests
         Engine.Run(.5f);
         m.StartChase(); Engine.Step();
         Assert.True(m.stingSource.isPlaying);
+        Engine.Run(1.6f); Assert.True(m.musicSource.isPlaying);
         m.DestroyChaseMusic(); Engine.Step();
         Assert.False(m);
     }
