@@ -117,12 +117,13 @@ public class ChaseMusic : MonoBehaviour
 
     void EndOnDeath(float currentHealth)
     {
-        // Only lethal damage ends the chase; StartChase does nothing until HotelKiller's respawn
-        // sets canPlay back to true.
+        // Only lethal damage ends the chase, if one is on; StartChase does nothing until
+        // HotelKiller's respawn sets canPlay back to true.
         if (currentHealth <= 0)
         {
             canPlay = false;
-            EndChase();
+            if (playing)
+                EndChase();
         }
     }
 
