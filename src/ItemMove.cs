@@ -20,11 +20,12 @@ public class ItemMove : MonoBehaviour
         if (useSmoothMovement)
         {
             // t = 1 − e^(−moveSpeed·dt) gives the same total approach whatever the frame rate;
-            // moveSpeed 10 at 60 fps gives t ≈ 0.154 per frame. Rotation uses the same t.
+            // moveSpeed 10 at 60 fps gives t ≈ 0.154 per frame. Rotation uses rotateSpeed alike.
             float t = 1f - Mathf.Exp(-moveSpeed * Time.deltaTime);
+            float r = 1f - Mathf.Exp(-rotateSpeed * Time.deltaTime);
 
             transform.position = Vector3.Lerp(transform.position, followObject.transform.position, t);
-            transform.rotation = Quaternion.Slerp(transform.rotation, followObject.transform.rotation, t);
+            transform.rotation = Quaternion.Slerp(transform.rotation, followObject.transform.rotation, r);
         }
         else
         {
