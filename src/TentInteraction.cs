@@ -48,7 +48,7 @@ public class TentInteraction : Interactable
 
         dialogueManager.StartDialogue(characterNames, dialogueLines, audioClips, null);
 
-        Debug.Log("Starting dialogue with " + characterNames);
+        Debug.Log("Starting dialogue with " + string.Join(", ", characterNames));
 
         if(pauseGame)
         {
