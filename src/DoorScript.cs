@@ -50,7 +50,7 @@ public class DoorScript : Interactable
 
     /// <summary>
     /// True for the whole open, wait and close sequence run for the killer, so repeated trigger
-    /// entries do not start overlapping sequences.
+    /// entries do not start overlapping sequences; player swings wait until it ends.
     /// </summary>
     private bool killerOpening;
 
@@ -126,7 +126,7 @@ public class DoorScript : Interactable
             }
             else
             {
-                if (canOpen)
+                if (canOpen && !killerOpening)
                 {
                     // isOpen flips as soon as the animation starts, not when it ends, so the next
                     // target is already chosen while the door is moving.
@@ -202,7 +202,7 @@ public class DoorScript : Interactable
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Killer") && !isOpen && !killerOpening && openedByKiller)
+        if (other.CompareTag("Killer") && !isOpen && !killerOpening && openedByKiller && canOpen)
             StartCoroutine(OpenForKiller());
 
         
