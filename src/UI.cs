@@ -397,19 +397,19 @@ public class UI : MonoBehaviour
     public void OverlayFade(float time  = 1f, float start = 0f, float target = 1f, UnityEvent finishEvent = null)
     {
         currentFadeEvent = finishEvent;
-        StartCoroutine(Fade1(time, start, target));
+        StartCoroutine(OverlayFadeRoutine(time, start, target));
     }
 
     public void CameraFade(float time  = 1f, float start = 0f, float target = 1f, UnityEvent finishEvent = null)
     {
         currentFadeEvent = finishEvent;
-        StartCoroutine(Fade2(time, start, target));
+        StartCoroutine(CameraFadeRoutine(time, start, target));
     }
 
     /// <summary>
     /// Advances with scaled deltaTime, so it makes no progress while Time.timeScale is 0.
     /// </summary>
-    IEnumerator Fade1(float time, float start, float target)
+    IEnumerator OverlayFadeRoutine(float time, float start, float target)
     {
         float timeElapsed = 0;
 
@@ -443,9 +443,9 @@ public class UI : MonoBehaviour
     }
 
     /// <summary>
-    /// Same steps as Fade1, applied to the second overlay image.
+    /// Same steps as OverlayFadeRoutine, applied to the second overlay image.
     /// </summary>
-    IEnumerator Fade2(float time, float start, float target)
+    IEnumerator CameraFadeRoutine(float time, float start, float target)
     {
         float timeElapsed = 0;
 
