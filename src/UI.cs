@@ -484,7 +484,7 @@ public class UI : MonoBehaviour
         staminaBar.rectTransform.sizeDelta = new Vector2(startSize.x * staminaPercent, startSize.y);
 
         // Shown while stamina is below 100. At 100 or more, the bar is hidden half a second later.
-        if(currentStamina < 100f && canShowStamina)
+        if(currentStamina < maxStamina && canShowStamina)
         {
             staminaGameObject.SetActive(true);
         }
