@@ -138,7 +138,7 @@ public class DoorScript : Interactable
     }
 
     /// <summary>
-    /// The local duration hides the field of the same name, so callers can pass a shorter time such
+    /// Swings over openTime rather than the duration field, so callers can pass a shorter time such
     /// as the killer's 0.5 s.
     /// </summary>
     IEnumerator OpenDoor(Quaternion targetRotation, float openTime, bool playSound = true)
@@ -149,13 +149,12 @@ public class DoorScript : Interactable
             AudioSource.PlayClipAtPoint(openSound, transform.position);
 
         float currentTime = 0f;
-        float duration = openTime;
         Quaternion currentRotation = transform.rotation;
 
-        while (currentTime < duration)
+        while (currentTime < openTime)
         {
             // SmoothStep eases the swing in and out; halfway through a 1 s swing, t is 0.5.
-            float t = Mathf.SmoothStep(0, 1, currentTime / duration);
+            float t = Mathf.SmoothStep(0, 1, currentTime / openTime);
             transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, t);
             currentTime += Time.deltaTime;
             yield return null;

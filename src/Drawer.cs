@@ -52,14 +52,13 @@ public class Drawer : Interactable
             AudioSource.PlayClipAtPoint(openSound, transform.position);
 
         float currentTime = 0f;
-        float duration = openTime;
         Vector3 currentPos = transform.localPosition;
 
-        while (currentTime < duration)
+        while (currentTime < openTime)
         {
             // SmoothStep easing; with openTime 0.5, halfway through the slide is reached at 0.25
             // s.
-            float t = Mathf.SmoothStep(0, 1, currentTime / duration);
+            float t = Mathf.SmoothStep(0, 1, currentTime / openTime);
             transform.localPosition = Vector3.Lerp(currentPos, targetPos, t);
             currentTime += Time.deltaTime;
             yield return null;

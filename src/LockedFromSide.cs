@@ -106,15 +106,14 @@ public class LockedFromSide : Interactable
         AudioSource.PlayClipAtPoint(openSound, transform.position);
 
         float currentTime = 0f;
-        float duration = openTime;
 
         Quaternion currentRotation = transform.rotation;
 
-        while (currentTime < duration)
+        while (currentTime < openTime)
         {
             // SmoothStep eases in and out; halfway through the duration the door is halfway
             // between its start and target rotations.
-            float time = Mathf.SmoothStep(0f, 1f, currentTime / duration);
+            float time = Mathf.SmoothStep(0f, 1f, currentTime / openTime);
             transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, time);
 
             currentTime += Time.deltaTime;

@@ -68,15 +68,13 @@ public class Trapdoor : Interactable
         source.PlayOneShot(sound);
 
         float currentTime = 0;
-        // This local shadows the field, so the value passed in as openTime is used.
-        float duration = openTime;
         Quaternion currentRotation = transform.rotation;
 
-        while (currentTime < duration)
+        while (currentTime < openTime)
         {
             // SmoothStep eases both ends. For example, a quarter of the way through the duration
             // gives 0.156, and halfway gives 0.5.
-            float newTime = Mathf.SmoothStep(0, 1, currentTime/duration);
+            float newTime = Mathf.SmoothStep(0, 1, currentTime/openTime);
             transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, newTime);
             currentTime += Time.deltaTime;
             yield return null;
