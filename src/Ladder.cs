@@ -99,8 +99,8 @@ public class Ladder : Interactable
 
         while (currentTime < duration)
         {
-            float time = Mathf.SmoothStep(0f, 1f, currentTime / duration);
-            player.transform.position = Vector3.Lerp(startPos, targetPos, time);
+            float t = Mathf.SmoothStep(0f, 1f, currentTime / duration);
+            player.transform.position = Vector3.Lerp(startPos, targetPos, t);
 
             currentTime += Time.deltaTime;
             yield return null;

@@ -113,8 +113,8 @@ public class LockedFromSide : Interactable
         {
             // SmoothStep eases in and out; halfway through the duration the door is halfway
             // between its start and target rotations.
-            float time = Mathf.SmoothStep(0f, 1f, currentTime / openTime);
-            transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, time);
+            float t = Mathf.SmoothStep(0f, 1f, currentTime / openTime);
+            transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, t);
 
             currentTime += Time.deltaTime;
             yield return null;

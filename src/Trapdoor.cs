@@ -74,8 +74,8 @@ public class Trapdoor : Interactable
         {
             // SmoothStep eases both ends. For example, a quarter of the way through the duration
             // gives 0.156, and halfway gives 0.5.
-            float newTime = Mathf.SmoothStep(0, 1, currentTime/openTime);
-            transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, newTime);
+            float t = Mathf.SmoothStep(0, 1, currentTime/openTime);
+            transform.rotation = Quaternion.Slerp(currentRotation, targetRotation, t);
             currentTime += Time.deltaTime;
             yield return null;
         }
