@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class FPSDisplay : MonoBehaviour
 {
-    private float count;
+    private float fps;
     bool show;
     IEnumerator Start()
     {
@@ -16,7 +16,7 @@ public class FPSDisplay : MonoBehaviour
         {
             // A frame taking 0.02 s gives 50. WaitForSeconds uses scaled time, so sampling stops
             // while timeScale is 0.
-            count = 1f / Time.unscaledDeltaTime;
+            fps = 1f / Time.unscaledDeltaTime;
             yield return new WaitForSeconds(0.1f);
         }
     }
@@ -32,6 +32,6 @@ public class FPSDisplay : MonoBehaviour
     void OnGUI()
     {
         if (show)
-            GUI.Label(new Rect(5, 40, 100, 25), "FPS: " + Mathf.Round(count));
+            GUI.Label(new Rect(5, 40, 100, 25), "FPS: " + Mathf.Round(fps));
     }
 }
