@@ -1,5 +1,5 @@
 /*
- * Core and screens (jobs 1 to 9): start-up fade and sensitivity, pause and what blocks it, the
+ * Core and screens: start-up fade and sensitivity, pause and what blocks it, the
  * settings, quit and restart, the inventory grid, notes, the stamina bar, the interaction prompt
  * and NPC dialogue. Each job is played on the scene of example/, then the branches it rests on.
  */

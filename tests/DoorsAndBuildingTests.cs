@@ -1,5 +1,5 @@
 /*
- * Jobs 16-25, doors and the building, played on the scene of example/: per job one test of the
+ * Doors and the building, played on the scene of example/: per job one test of the
  * whole job, then tests of the branches it rests on.
  */
 using System;

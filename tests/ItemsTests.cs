@@ -1,6 +1,6 @@
 /*
- * Items, jobs 10-15 (pickups, flashlight, lighter, items needed, item cutscene), each played in the
- * scene of example/ with only its own objects added, then the branches it rests on.
+ * Items (pickups, flashlight, lighter, items needed, item cutscene), each played in the scene of
+ * example/ with only its own objects added, then the branches it rests on.
  */
 using UnityEngine;
 using UnityEngine.Playables;

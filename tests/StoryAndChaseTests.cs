@@ -1,5 +1,5 @@
 /*
- * Jobs 26-30 in the scene of example/: cutscenes and objectives; triggers (stages, controls,
+ * Story and chase, in the scene of example/: cutscenes and objectives; triggers (stages, controls,
  * reverb, power cut); the hotel owner's bell, chase, kill and respawn; chase music; NPCController.
  */
 using System.Linq;
@@ -29,7 +29,7 @@ public class StoryAndChaseTests
         var o = g.AddComponent<HotelKiller>(); o.currentState = state; return o;
     }
 
-    // Job 26
+    // Cutscenes and objectives
     [Fact]
     public void TentTalksUntilTheObjectiveIsSetThenPlaysItsCutsceneOnce()
     {
@@ -82,7 +82,7 @@ public class StoryAndChaseTests
         Assert.True(s.controller.enabled);
     }
 
-    // Job 27
+    // Triggers
     [Fact]
     public void TriggersAdvanceStageShowControlsSetReverbAndCutPower()
     {
@@ -121,7 +121,7 @@ public class StoryAndChaseTests
         Assert.False(lamp.GetComponent<Animator>().enabled || lamp.GetComponent<AudioSource>().isPlaying);
     }
 
-    // Job 28
+    // The hotel owner
     [Fact]
     public void BellBringsTheOwnerWhoKillsThePlayerWhoRespawnsAtTheCheckpoint()
     {
@@ -151,7 +151,7 @@ public class StoryAndChaseTests
         Assert.Equal(o.footstepSound, o.GetComponent<AudioSource>().oneShots[0]);
     }
 
-    // Job 29
+    // Chase music
     static ChaseMusic Music(HotelScene h, KS state)
     {
         GameObject g = h.Add("ChaseMusic", Vector3.zero);
@@ -211,7 +211,7 @@ public class StoryAndChaseTests
         Assert.False(m);
     }
 
-    // Job 30
+    // NPCController
     [Fact]
     public void NpcSpawnsTurnsToThePlayerAndBackAndDespawns()
     {
