@@ -18,7 +18,7 @@ public class CoreAndScreensTests
     static void Click(HotelScene s, string b) => s.buttons[b].onClick.Invoke();
     static bool On(GameObject g) => g.activeSelf;
 
-    // 1. Start-up
+    // Start-up
     [Fact]
     public void StartUpHidesPanelsFadesTheOverlayInAndAppliesTheSensitivitySlider()
     {
@@ -34,7 +34,7 @@ public class CoreAndScreensTests
         Assert.False(On(s.ui.fadeObject1));
     }
 
-    // 2. Pause
+    // Pause
     [Fact]
     public void EscapePausesTheGameAndEscapeAgainResumesIt()
     {
@@ -62,7 +62,7 @@ public class CoreAndScreensTests
         Assert.False(On(s.ui.pauseMenu));
     }
 
-    // 3. Settings
+    // Settings
     [Fact]
     public void SettingsSetVolumeTimesTheGlobalMultSensitivityVSyncFullscreenAndVHS()
     {
@@ -89,7 +89,7 @@ public class CoreAndScreensTests
         Assert.Equal((first, second), (On(s.ui.vhsObject), On(s.ui.vhsObject2)));
     }
 
-    // 4. Quit and restart
+    // Quit and restart
     [Fact]
     public void ConfirmedQuitFromThePausedMenuFadesInRealTimeThenQuits()
     {
@@ -143,7 +143,7 @@ public class CoreAndScreensTests
         Assert.True(Application.quitRequested);
     }
 
-    // 5. Inventory
+    // Inventory
     [Fact]
     public void ItemsWithAnIconFillTheGridTabOpensItAndUseBroadcastsTheClickedSlot()
     {
@@ -188,7 +188,7 @@ public class CoreAndScreensTests
         Assert.Equal("", used);
     }
 
-    // 6. Notes
+    // Notes
     [Fact]
     public void ReadingTheKeypadNoteHighlightsTheCodeStopsTimeAndTabClosesIt()
     {
@@ -207,7 +207,7 @@ public class CoreAndScreensTests
         Assert.True(!On(s.ui.noteScreen) && !On(s.ui.inventoryObject) && s.controller.enabled && Time.timeScale == 1f);
     }
 
-    // 7. Stamina
+    // Stamina
     [Fact]
     public void SprintingShowsTheStaminaBarInProportionAndFullHidesItHalfASecondLater()
     {
@@ -226,7 +226,7 @@ public class CoreAndScreensTests
         Assert.False(On(s.ui.staminaGameObject));
     }
 
-    // 8. Interaction
+    // Interaction
     [Fact]
     public void LookingAtAnInteractableShowsThePromptLookingAwayClearsItAndEInteracts()
     {
@@ -240,7 +240,7 @@ public class CoreAndScreensTests
         Assert.True(s.inventory.HasItem("Key"));
     }
 
-    // 9. Dialogue: a clerk facing +x in front of the player, its turn back wired as a scene would.
+    // Dialogue: a clerk facing +x in front of the player, its turn back wired as a scene would.
     static NPCDialogue AddClerk(HotelScene h)
     {
         var go = h.AddSolid("Clerk", new Vector3(0, 1, 2), new Vector3(0.6f, 2, 0.6f));

@@ -29,7 +29,7 @@ public class DoorsAndBuildingTests
     static readonly string[] Line = { "Locked." };
     static HotelScene AtDoor() { var s = L(null); At(s, 0, 1, 4); return s; }
 
-    // 16 DoorScript
+    // DoorScript
     [Fact]
     public void LockedDoorTellsThenTakesKeyViaInventoryAndSwings()
     {
@@ -85,7 +85,7 @@ public class DoorsAndBuildingTests
         s.door.ToggleInteraction(); E(); True(s.dialogue.IsDialogueActive && s.door.locked);
     }
 
-    // 17 LockedFromSide
+    // LockedFromSide
     [Fact]
     public void SideDoorUnlocksOnlyFromInsideAreaThenSwings()
     {
@@ -100,7 +100,7 @@ public class DoorsAndBuildingTests
         E(); Run(1.1f); Equal(Open, d.transform.rotation);
     }
 
-    // 18 FrontDoorExit, 23 TeleportInteraction: both to (10,1,10), ambience at 0.5
+    // FrontDoorExit and TeleportInteraction: both to (10,1,10), ambience at 0.5
     static void Teleports(HotelScene s, AudioClip ambience)
     {
         E(); True(s.ui.fadeObject2.activeSelf && !s.controller.enabled);
@@ -141,7 +141,7 @@ public class DoorsAndBuildingTests
         var cellar = HotelScene.Clip("Cellar"); Teleports(L(x => Teleporter<TeleportInteraction>(x, cellar)), cellar);
     }
 
-    // 19 Keypad: KeypadNote, KeypadMain, KeypadButton (0-9 digits, 10 clear, 11 enter)
+    // Keypad: KeypadNote, KeypadMain, KeypadButton (0-9 digits, 10 clear, 11 enter)
     static KeypadMain Pad(HotelScene x, GameObject[] b)
     {
         var k = Front<KeypadMain>(x);
@@ -185,7 +185,7 @@ public class DoorsAndBuildingTests
         E(Escape); True(s.controller.enabled && k.keypadCam.Priority == 0 && s.door.locked && !s.ui.paused);
     }
 
-    // 20 Drawer
+    // Drawer
     [Fact]
     public void DrawerSlidesOpenAndShutIgnoringPressesMidSlide()
     {
@@ -194,7 +194,7 @@ public class DoorsAndBuildingTests
         E(); Run(0.6f); Equal(V(0, 1.6f, 2), d.transform.localPosition);
     }
 
-    // 21 Trapdoor
+    // Trapdoor
     [Theory, InlineData(false), InlineData(true)]
     public void TrapdoorSwingsWithSoundShutsUnlessStayOpen(bool stayOpen)
     {
@@ -205,7 +205,7 @@ public class DoorsAndBuildingTests
         E(); Run(1.1f); Equal(stayOpen ? open : Shut, t.transform.rotation);
     }
 
-    // 22 ToiletScript
+    // ToiletScript
     [Fact]
     public void ToiletLidTogglesNotWhileAnimationPlays()
     {
@@ -220,7 +220,7 @@ public class DoorsAndBuildingTests
         Equal(new[] { t.openClip, t.closeClip }, t.GetComponent<AudioSource>().oneShots);
     }
 
-    // 24 Ladder and LadderTop: bottom (0,1,1), top (0,5,1), off (0,5,2)
+    // Ladder and LadderTop: bottom (0,1,1), top (0,5,1), off (0,5,2)
     static Ladder ladder;
     static List<Vector3> Climb(Action<HotelScene> start, float x = 0, float y = 1, float z = 0)
     {
@@ -259,7 +259,7 @@ public class DoorsAndBuildingTests
         True(s.controller.enabled && s.player.transform.position == V(0, 5, 3.5f));
     }
 
-    // 25 Elevator, ElevatorFloorButton, ElevatorCall: floors at heights 0, 8 and 16
+    // Elevator, ElevatorFloorButton, ElevatorCall: floors at heights 0, 8 and 16
     static Elevator Lift(HotelScene x)
     {
         var e = x.Add("Lift", V(10, 0, 0)).AddComponent<Elevator>(); e.gameObject.AddComponent<Animator>();

@@ -27,7 +27,7 @@ public class ItemsTests
     }
     static void PickUpAgainInFlight(HotelScene s, string item) { s.inventory.RemoveItem(item); Tap(E); Assert.False(s.inventory.HasItem(item)); }
 
-    // 10. PickupItem
+    // PickupItem
     [Fact]
     public void PickupAddsItemOnceShowsObjectAndFlies()
     {
@@ -39,7 +39,7 @@ public class ItemsTests
         Assert.Equal(scene.player.transform.position, scene.key.transform.position);
     }
 
-    // 11. PickupFlashlight and Flashlight
+    // PickupFlashlight and Flashlight
     static Light AddFlashlight(HotelScene s)
     {
         GameObject go = s.Add("Flashlight", new Vector3(1, 1, 0));
@@ -81,7 +81,7 @@ public class ItemsTests
         Tap(F); Assert.True(light.enabled);
     }
 
-    // 12. PickupLighter and Lighter
+    // PickupLighter and Lighter
     static Lighter AddLighter(HotelScene s)
     {
         GameObject hand = s.Add("LighterHand", Vector3.zero, s.playerCamera.transform);
@@ -125,7 +125,7 @@ public class ItemsTests
         Assert.Empty(lighter.GetComponent<Animator>().triggers);
     }
 
-    // 13. PickupItemSpawnObject
+    // PickupItemSpawnObject
     [Fact]
     public void SpawnPickupFliesAsTrigger()
     {
@@ -136,7 +136,7 @@ public class ItemsTests
         Engine.Run(0.5f); Assert.False(tape.gameObject.activeSelf);
     }
 
-    // 14. NeedItemInteraction
+    // NeedItemInteraction
     static NeedItemInteraction AddPadlock(HotelScene s)
     {
         var padlock = AddAhead<NeedItemInteraction>(s, "Padlock");
@@ -167,7 +167,7 @@ public class ItemsTests
         Assert.True(scene.ui.invOpen); Assert.True(scene.inventory.HasItem("Key"));
     }
 
-    // 15. ItemCutscene
+    // ItemCutscene
     static ItemCutscene AddAltar(HotelScene s)
     {
         var altar = AddAhead<ItemCutscene>(s, "Altar");
